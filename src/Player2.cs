@@ -1,0 +1,327 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Player2 : MonoBehaviour
+{
+	
+		public float startSpeed = 0.0f;
+		public float minimumSpeed = 0.0f;
+		public float maximumSpeed = 14.0f;
+		
+		public float scrollSpeed = 20.0f;
+		public float rotationSpeed = 45.0f;
+		public float movePadding = 2.0f;
+		
+		public float breakForce = 12.0f;
+		public float breakRotation = 20.0f;
+		public float breakDistance = 4.0f;
+		public float breakIncrement = 2.0f;
+		public float breakResetSpeed = 2.0f;
+		
+		public float brokenDrag = 0.0f;
+		public float normalDrag = 5.0f;
+		
+		public float fixRaiseHeight =  3.0f;
+		public float fixSpeed = 10.0f;
+		
+		private Transform[] waypoints = new Transform[2000];
+		private float speed;
+		/// <summary>
+		/// Starts on outer waypoint 1, which counts lap 0 on the first step.
+		/// </summary>
+		private int currentWaypoint = 1;
+		private int nextWaypoint;
+		private int previousWaypoint;
+		
+		private float breakTime = 0.0f;
+		private Transform tr;
+		private bool isBroken = false;
+		private bool isFixing = false;
+		private Vector3 fixVector;
+		
+		private int i;
+		
+		private bool bChangedLane = false;
+		
+		/// <summary>
+		/// Starts at -1 so the first step's lap count shows 0.
+		/// </summary>
+		private int Car1Laps = -1;
+		private bool bLapTrigger = false;
+		
+		public void Start()
+		{
+			var waypointGroups = GameObject.Find("WaypointsOuter");
+			var childWaypoints = waypointGroups.GetComponentsInChildren(typeof(Transform));
+			
+			// Starting at -1 skips the group's own Transform, so afterwards i is the child count.
+			i = -1;
+			foreach (Transform t in childWaypoints) {
+				if (i > -1){
+					waypoints[i] = t.transform;
+					t.active = false;
+				}
+			i++; }
+			
+			var waypointGroups2 = GameObject.Find("WaypointsInner");
+			var childWaypoints2 = waypointGroups2.GetComponentsInChildren(typeof(Transform));
+			
+			// Overwrites i, so both lanes wrap using the inner group's count.
+			i = -1;
+            foreach (Transform t in childWaypoints2) {
+                if (i > -1){
+					waypoints[i+1000] = t.transform;
+					t.active = false;
+				}
+			i++; }
+			
+            speed = startSpeed;
+            tr = transform;
+            
+            // Freezing rotation leaves the heading to this script alone, not to collisions.
+            if (!rigidbody)
+                    Debug.Log("Please assign a rigidbody to the player object");
+            else
+                    rigidbody.freezeRotation = true;
+		}
+
+		public void FixedUpdate()
+		{
+			breakTime -= Time.deltaTime;			
+			
+			var destination = Quaternion.LookRotation(waypoints[currentWaypoint].position - tr.position);
+		    
+		    //If Horizontal Axis is negative one (inverted), Car goes 100% speed, else if Horizontal Axis is Positive One (Non Inverted), Car goes 0% speed
+		    if(Input.GetAxis("Horizontal") == -1)
+		    	speed = 14;
+		    
+		    if(Input.GetAxis("Horizontal") == 0)
+		   		speed = 11;
+		   		
+		    if(Input.GetAxis("Horizontal") < 0)
+		    	if(Input.GetAxis("Horizontal") >= 0.03f)
+		    		speed = 9;
+		    		
+		    if(Input.GetAxis("Horizontal") <= 0)
+		    if(Input.GetAxis("Horizontal") >= 0.05f)
+		    		speed = 7;
+		    		
+		    // These checks run in order and a later match overwrites an earlier one: an axis of
+		    // 0.6 passes the 0.1, 0.3 and 0.5 checks and leaves speed at 3 at this point.
+		    if(Input.GetAxis("Horizontal") <= 1)
+		    if(Input.GetAxis("Horizontal") >= 0.1f)
+		    		speed = 5;
+		    
+		    if(Input.GetAxis("Horizontal") <= 1)
+		    if(Input.GetAxis("Horizontal") >= 0.3f)
+		    		speed = 4;
+		    
+		    if(Input.GetAxis("Horizontal") <= 1)
+		    if(Input.GetAxis("Horizontal") >= 0.5f)
+		    		speed = 3;
+		    
+		    if(Input.GetAxis("Horizontal") <= 1)
+		    if(Input.GetAxis("Horizontal") >= 0.7f)
+		    		speed = 2;
+		    		
+		    if(Input.GetAxis("Horizontal") <= 1)
+		    if(Input.GetAxis("Horizontal") >= 0.9f)
+		    		speed = 0;
+		
+		
+		
+			//If Fire6 button is pressed, check if car is on any lane change waypoints, then change to other lane
+			if(Input.GetButton ("Fire6"))
+			{
+				// One switch per press: the flag set here stops the next check from switching back
+				// in the same step, and releasing Fire6 clears it.
+				if(!bChangedLane)
+				if(currentWaypoint == 1001 || currentWaypoint == 1012 || currentWaypoint == 1014 || currentWaypoint == 1025){
+					// Same index in the other lane, e.g. 1025 becomes 25.
+					currentWaypoint -= 1000;
+					bChangedLane = true; }
+
+				if(!bChangedLane)				
+				if(currentWaypoint == 1 || currentWaypoint == 12 || currentWaypoint == 14 || currentWaypoint == 25){
+					currentWaypoint += 1000;
+					bChangedLane = true; }
+			}
+			
+			if(Input.GetButtonUp ("Fire6"))
+				bChangedLane = false;
+
+			
+			//Increment lap counter
+			if(currentWaypoint == 1000 || currentWaypoint == 1)		
+			if(!bLapTrigger){
+				// Counts once at waypoint 1000 or 1, and reaching 1001 or 2 re-arms it.
+				Car1Laps++;
+				bLapTrigger = true;			
+			}
+			
+			if(currentWaypoint == 1001 || currentWaypoint == 2)		
+				bLapTrigger = false;
+				
+				
+		speed = 5;
+		
+			//Rotation
+			tr.rotation = Quaternion.Lerp(tr.rotation, destination, Time.deltaTime * rotationSpeed);
+			
+			Quaternion quaternionPrevious;
+			Quaternion quaternionNext;
+			float rotation;
+			Quaternion angle;
+			
+			if(!isBroken)
+		    {
+                // No force is added while crashed, and recovery moves the transform directly.
+                rigidbody.AddRelativeForce(0, 0, speed, ForceMode.Acceleration);				
+			}
+		    else
+		    {
+			    //If break, reset waypoints and stop until timeout is reached
+			    if(breakTime <= 0.0f)
+			    {
+					// After the breakTime wait, recovery rises to fixVector height, flies to
+					// fixVector, then sinks until level with the previous waypoint and snaps onto
+					// it.
+					tr.LookAt(waypoints[currentWaypoint]);
+					
+					//Animate the car to the nearest waypoint
+					if(isFixing)
+					{
+						//If y position of car is less than y position of fix vector
+						if(tr.position.y < fixVector.y)
+						{
+							//Then translate up until it is higher than fix vector - then rotate towards waypoint
+							tr.Translate(Vector3.up * fixSpeed * Time.deltaTime);
+						}
+						else
+						{
+							//Point at fix vector and translate forwards
+							tr.LookAt(fixVector);
+							tr.Translate(Vector3.forward * fixSpeed * Time.deltaTime);
+							
+							//If car intersects fixvector in world space, point car back towards waypoint
+							tr.LookAt(waypoints[currentWaypoint]);
+							
+							//Then stop the fixing phase
+							if(Vector3.Distance(tr.position, fixVector) < 0.1f)
+							{
+								isFixing = false;
+							}
+						}
+					}
+                    else
+                    {
+						tr.Translate(-Vector3.up * fixSpeed * Time.deltaTime);
+						
+						//If world space is less than or equal to last waypoint, snap car position to waypoint
+						if(tr.position.y <= waypoints[PreviousWaypoint()].position.y){
+							tr.position = waypoints[PreviousWaypoint()].position;
+							isBroken = false;
+							isFixing = false;}
+												
+					}
+					
+					// Clears pitch so the car ends level.
+					tr.eulerAngles = new Vector3(0, tr.eulerAngles.y, tr.eulerAngles.z);
+                }
+		    }
+		    
+			//Distance between the player and the next waypoint
+			if (Vector3.Distance(transform.position, waypoints[currentWaypoint].position) < movePadding)
+				{
+                currentWaypoint = NextWaypoint();
+                // Reaching a waypoint also ends a crash.
+                isBroken = false;
+				}
+			
+			//Rotation between the previous and the current waypoint					
+			quaternionPrevious = Quaternion.LookRotation(waypoints[currentWaypoint].position - waypoints[PreviousWaypoint()].position);
+						
+			//Rotation between the next and the current waypoint					
+			quaternionNext = Quaternion.LookRotation(waypoints[NextWaypoint()].position - waypoints[currentWaypoint].position);
+				
+			// Corner angle at the current waypoint, 0 on a straight.
+			rotation = Quaternion.Angle(quaternionPrevious, quaternionNext);
+						
+			//Rotation between current rotation and the rotation of the next waypoint					
+			angle = Quaternion.LookRotation(waypoints[NextWaypoint()].position - waypoints[currentWaypoint].position);
+
+			if(!isBroken)
+			{
+				// Crash if facing over 175 degrees from the next segment, or if speed exceeds
+				// breakForce within breakDistance of a corner sharper than breakRotation.
+				if(Quaternion.Angle(tr.rotation, angle) > 175
+					|| (speed > breakForce
+					&& rotation > breakRotation
+					&& Vector3.Distance(tr.position, waypoints[currentWaypoint].position) < breakDistance))
+					{
+					
+					// Advancing first makes the previous index the waypoint just missed, and
+					// fixVector sits fixRaiseHeight above it.
+					currentWaypoint = NextWaypoint();
+					isBroken = true;
+					isFixing = true;
+					breakTime = breakIncrement;
+					fixVector = waypoints[PreviousWaypoint()].position;
+					fixVector.y += fixRaiseHeight;
+					speed = breakResetSpeed;
+					
+					}
+			}
+		}
+
+		public int NextWaypoint()
+		{
+		    // Wraps each lane: with i = 30, 29 goes to 0 and 1029 goes to 1000.
+		    nextWaypoint = currentWaypoint + 1;
+		    
+				if(nextWaypoint < 1000)
+					if(nextWaypoint >= i)
+						nextWaypoint = 0;
+		    	
+		    	if(nextWaypoint >= 1000)
+		    		if(nextWaypoint >= (1000 + i))	
+		    			nextWaypoint = 1000;
+		    	
+		    	return nextWaypoint;
+		}
+		
+		public int PreviousWaypoint()
+		{
+			previousWaypoint = currentWaypoint - 1;
+			
+			//If the next waypoint is the first child in the group, then go to the last child
+			if(previousWaypoint < 0)
+				previousWaypoint = i-1;
+
+				if(previousWaypoint >= 1000)
+    			if(previousWaypoint < 2000)
+    				if(previousWaypoint >= (1000 + i))	
+    					previousWaypoint = 1000 + i;
+
+			return previousWaypoint;
+		}
+		
+		public void OnGUI()
+		{
+		GUILayout.Label("Speed = " + speed);
+		GUILayout.Label("isBroken = " + isBroken);
+		GUILayout.Label("Input.GetAxis(\"Horizontal\") = " + Input.GetAxis("Horizontal"));
+	
+		
+	
+		// These fields hold the last results of NextWaypoint and PreviousWaypoint.
+		GUILayout.Label("NextWaypoint = " + nextWaypoint);	
+		GUILayout.Label("currentWaypoint = " + currentWaypoint);
+		GUILayout.Label("PreviousWaypoint = " + previousWaypoint);
+		GUILayout.Label("");
+		// Car1Laps here is this car's own count.
+		GUILayout.Label("Car 2 - Lap Counter: " + Car1Laps);
+		}
+		
+}
