@@ -266,6 +266,8 @@ public class Player : MonoBehaviour
 			//If the next waypoint is the first child in the group, then go to the last child
 			if(previousWaypoint < 0)
 				previousWaypoint = i-1;
+			if(previousWaypoint == 999)
+				previousWaypoint = 1000 + i - 1;
 
 				if(previousWaypoint >= 1000)
     			if(previousWaypoint < 2000)

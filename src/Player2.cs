@@ -108,7 +108,7 @@ public class Player2 : MonoBehaviour
 		    		speed = 7;
 		    		
 		    // These checks run in order and a later match overwrites an earlier one: an axis of
-		    // 0.6 passes the 0.1, 0.3 and 0.5 checks and leaves speed at 3 at this point.
+		    // 0.6 passes the 0.1, 0.3 and 0.5 checks and leaves speed at 3.
 		    if(Input.GetAxis("Horizontal") <= 1)
 		    if(Input.GetAxis("Horizontal") >= 0.1f)
 		    		speed = 5;
@@ -164,7 +164,6 @@ public class Player2 : MonoBehaviour
 				bLapTrigger = false;
 				
 				
-		speed = 5;
 		
 			//Rotation
 			tr.rotation = Quaternion.Lerp(tr.rotation, destination, Time.deltaTime * rotationSpeed);
@@ -298,6 +297,8 @@ public class Player2 : MonoBehaviour
 			//If the next waypoint is the first child in the group, then go to the last child
 			if(previousWaypoint < 0)
 				previousWaypoint = i-1;
+			if(previousWaypoint == 999)
+				previousWaypoint = 1000 + i - 1;
 
 				if(previousWaypoint >= 1000)
     			if(previousWaypoint < 2000)
