@@ -121,14 +121,14 @@ public class Player : MonoBehaviour
 				bChangedLane = false;		
 				
 			//Increment lap counter
-			if(currentWaypoint == 1000 || currentWaypoint == 1)		
+			if(currentWaypoint == 1000 || currentWaypoint == 1001 || currentWaypoint == 1)		
 			if(!bLapTrigger){
-				// Waypoint 1000 or 1 counts once, and reaching 1001 or 2 re-arms the count.
+				// Waypoint 1000, 1001 or 1 counts once, and reaching 1002 or 2 re-arms the count.
 				Car1Laps++;
 				bLapTrigger = true;			
 			}
 			
-			if(currentWaypoint == 1001 || currentWaypoint == 2)		
+			if(currentWaypoint == 1002 || currentWaypoint == 2)		
 				bLapTrigger = false;
 		
 			//Rotation

@@ -99,11 +99,11 @@ public class Player2 : MonoBehaviour
 		    if(Input.GetAxis("Horizontal") == 0)
 		   		speed = 11;
 		   		
-		    if(Input.GetAxis("Horizontal") < 0)
+		    if(Input.GetAxis("Horizontal") <= 1)
 		    	if(Input.GetAxis("Horizontal") >= 0.03f)
 		    		speed = 9;
 		    		
-		    if(Input.GetAxis("Horizontal") <= 0)
+		    if(Input.GetAxis("Horizontal") <= 1)
 		    if(Input.GetAxis("Horizontal") >= 0.05f)
 		    		speed = 7;
 		    		
@@ -153,14 +153,14 @@ public class Player2 : MonoBehaviour
 
 			
 			//Increment lap counter
-			if(currentWaypoint == 1000 || currentWaypoint == 1)		
+			if(currentWaypoint == 1000 || currentWaypoint == 1001 || currentWaypoint == 1)		
 			if(!bLapTrigger){
-				// Counts once at waypoint 1000 or 1, and reaching 1001 or 2 re-arms it.
+				// Counts once at waypoint 1000, 1001 or 1, and reaching 1002 or 2 re-arms it.
 				Car1Laps++;
 				bLapTrigger = true;			
 			}
 			
-			if(currentWaypoint == 1001 || currentWaypoint == 2)		
+			if(currentWaypoint == 1002 || currentWaypoint == 2)		
 				bLapTrigger = false;
 				
 				

@@ -72,6 +72,18 @@ public class CarTests
 		Assert.Contains("Car 1 - Lap Counter: 0", Screen(scene.car1.OnGUI));
 		scene.Run("2600");
 		Assert.Contains("Car 1 - Lap Counter: 1", Screen(scene.car1.OnGUI));
+
+		// Changing lane at 1001 just after 1000 counts no second lap, and changing lane as soon as
+		// outer waypoint 1 comes round still counts that lap.
+		scene = new Scene();
+		scene.Run("2");
+		scene.Run("1, Fire1");
+		Assert.Contains("Car 1 - Lap Counter: 0", Screen(scene.car1.OnGUI));
+		scene.Run("1, Mouse ScrollWheel=-0.5");
+		scene.Run("2750");
+		scene.Run("100, Fire1");
+		Assert.Equal(1002, scene.car1.NextWaypoint());
+		Assert.Contains("Car 1 - Lap Counter: 1", Screen(scene.car1.OnGUI));
 	}
 
 	[Fact]
@@ -101,10 +113,21 @@ public class CarTests
 	}
 
 	[Fact]
-	public void Car2LapsTheOuterLane()
+	public void Car2CountsALapOnEitherLane()
 	{
 		var scene = new Scene();
 		scene.Run("3000");
+		Assert.Contains("Car 2 - Lap Counter: 1", Screen(scene.car2.OnGUI));
+
+		// Round the inner lane from 1001 back to 1001, then over to outer waypoint 1.
+		scene = new Scene();
+		scene.Run("1, Fire6");
+		Assert.Contains("Car 2 - Lap Counter: 0", Screen(scene.car2.OnGUI));
+		scene.Run("2160");
+		Assert.Contains("currentWaypoint = 1001", Screen(scene.car2.OnGUI));
+		Assert.Contains("Car 2 - Lap Counter: 1", Screen(scene.car2.OnGUI));
+		scene.Run("1, Fire6");
+		Assert.Contains("currentWaypoint = 1", Screen(scene.car2.OnGUI));
 		Assert.Contains("Car 2 - Lap Counter: 1", Screen(scene.car2.OnGUI));
 	}
 
