@@ -47,7 +47,7 @@ public class Player2 : MonoBehaviour
 		/// <summary>
 		/// Starts at -1 so the first step's lap count shows 0.
 		/// </summary>
-		private int Car1Laps = -1;
+		private int Car2Laps = -1;
 		private bool bLapTrigger = false;
 		
 		public void Start()
@@ -156,7 +156,7 @@ public class Player2 : MonoBehaviour
 			if(currentWaypoint == 1000 || currentWaypoint == 1001 || currentWaypoint == 1)		
 			if(!bLapTrigger){
 				// Counts once at waypoint 1000, 1001 or 1, and reaching 1002 or 2 re-arms it.
-				Car1Laps++;
+				Car2Laps++;
 				bLapTrigger = true;			
 			}
 			
@@ -321,8 +321,7 @@ public class Player2 : MonoBehaviour
 		GUILayout.Label("currentWaypoint = " + currentWaypoint);
 		GUILayout.Label("PreviousWaypoint = " + previousWaypoint);
 		GUILayout.Label("");
-		// Car1Laps here is this car's own count.
-		GUILayout.Label("Car 2 - Lap Counter: " + Car1Laps);
+		GUILayout.Label("Car 2 - Lap Counter: " + Car2Laps);
 		}
 		
 }
