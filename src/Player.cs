@@ -44,7 +44,7 @@ public class Player : MonoBehaviour
 		private bool isFixing = false;
 		private Vector3 fixVector;
 		
-		private int i;
+		private int waypointCount;
 		
 		private bool bChangedLane = false;
 		
@@ -60,27 +60,27 @@ public class Player : MonoBehaviour
 			var childWaypoints = waypointGroups.GetComponentsInChildren(typeof(Transform));
 			
 			// Starting at -1 skips the first Transform returned, the group's own, so after the
-			// loop i is the number of child waypoints.
-			i = -1;
+			// loop waypointCount is the number of child waypoints.
+			waypointCount = -1;
 			foreach (Transform t in childWaypoints) {
-				if (i > -1){
-					waypoints[i] = t.transform;
+				if (waypointCount > -1){
+					waypoints[waypointCount] = t.transform;
 					// Hides the marker while its position stays readable for steering.
 					t.active = false;
 				}
-			i++; }
+			waypointCount++; }
 			
 			var waypointGroups2 = GameObject.Find("WaypointsInner");
 			var childWaypoints2 = waypointGroups2.GetComponentsInChildren(typeof(Transform));
 			
-			// This overwrites i, so from here on both lanes wrap using the inner group's count.
-			i = -1;
+			// This overwrites waypointCount, so from here on both lanes wrap using the inner group's count.
+			waypointCount = -1;
             foreach (Transform t in childWaypoints2) {
-                if (i > -1){
-					waypoints[i+1000] = t.transform;
+                if (waypointCount > -1){
+					waypoints[waypointCount+1000] = t.transform;
 					t.active = false;
 				}
-			i++; }
+			waypointCount++; }
 			
             speed = startSpeed;
             tr = transform;
@@ -244,16 +244,16 @@ public class Player : MonoBehaviour
 
 		public int NextWaypoint()
 		{
-		    // Wraps each lane to its first waypoint: with i = 30, 29 goes to 0 and 1029 goes to
+		    // Wraps each lane to its first waypoint: with waypointCount = 30, 29 goes to 0 and 1029 goes to
 		    // 1000.
 		    nextWaypoint = currentWaypoint + 1;
 		    
 				if(nextWaypoint < 1000)
-					if(nextWaypoint >= i)
+					if(nextWaypoint >= waypointCount)
 						nextWaypoint = 0;
 		    	
 		    	if(nextWaypoint >= 1000)
-		    		if(nextWaypoint >= (1000 + i))	
+		    		if(nextWaypoint >= (1000 + waypointCount))	
 		    			nextWaypoint = 1000;
 		    	
 		    	return nextWaypoint;
@@ -265,14 +265,14 @@ public class Player : MonoBehaviour
 			
 			//If the next waypoint is the first child in the group, then go to the last child
 			if(previousWaypoint < 0)
-				previousWaypoint = i-1;
+				previousWaypoint = waypointCount-1;
 			if(previousWaypoint == 999)
-				previousWaypoint = 1000 + i - 1;
+				previousWaypoint = 1000 + waypointCount - 1;
 
 				if(previousWaypoint >= 1000)
     			if(previousWaypoint < 2000)
-    				if(previousWaypoint >= (1000 + i))	
-    					previousWaypoint = 1000 + i;
+    				if(previousWaypoint >= (1000 + waypointCount))	
+    					previousWaypoint = 1000 + waypointCount;
 
 			return previousWaypoint;
 		}

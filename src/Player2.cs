@@ -40,7 +40,7 @@ public class Player2 : MonoBehaviour
 		private bool isFixing = false;
 		private Vector3 fixVector;
 		
-		private int i;
+		private int waypointCount;
 		
 		private bool bChangedLane = false;
 		
@@ -55,26 +55,26 @@ public class Player2 : MonoBehaviour
 			var waypointGroups = GameObject.Find("WaypointsOuter");
 			var childWaypoints = waypointGroups.GetComponentsInChildren(typeof(Transform));
 			
-			// Starting at -1 skips the group's own Transform, so afterwards i is the child count.
-			i = -1;
+			// Starting at -1 skips the group's own Transform, so afterwards waypointCount is the child count.
+			waypointCount = -1;
 			foreach (Transform t in childWaypoints) {
-				if (i > -1){
-					waypoints[i] = t.transform;
+				if (waypointCount > -1){
+					waypoints[waypointCount] = t.transform;
 					t.active = false;
 				}
-			i++; }
+			waypointCount++; }
 			
 			var waypointGroups2 = GameObject.Find("WaypointsInner");
 			var childWaypoints2 = waypointGroups2.GetComponentsInChildren(typeof(Transform));
 			
-			// Overwrites i, so both lanes wrap using the inner group's count.
-			i = -1;
+			// Overwrites waypointCount, so both lanes wrap using the inner group's count.
+			waypointCount = -1;
             foreach (Transform t in childWaypoints2) {
-                if (i > -1){
-					waypoints[i+1000] = t.transform;
+                if (waypointCount > -1){
+					waypoints[waypointCount+1000] = t.transform;
 					t.active = false;
 				}
-			i++; }
+			waypointCount++; }
 			
             speed = startSpeed;
             tr = transform;
@@ -276,15 +276,15 @@ public class Player2 : MonoBehaviour
 
 		public int NextWaypoint()
 		{
-		    // Wraps each lane: with i = 30, 29 goes to 0 and 1029 goes to 1000.
+		    // Wraps each lane: with waypointCount = 30, 29 goes to 0 and 1029 goes to 1000.
 		    nextWaypoint = currentWaypoint + 1;
 		    
 				if(nextWaypoint < 1000)
-					if(nextWaypoint >= i)
+					if(nextWaypoint >= waypointCount)
 						nextWaypoint = 0;
 		    	
 		    	if(nextWaypoint >= 1000)
-		    		if(nextWaypoint >= (1000 + i))	
+		    		if(nextWaypoint >= (1000 + waypointCount))	
 		    			nextWaypoint = 1000;
 		    	
 		    	return nextWaypoint;
@@ -296,14 +296,14 @@ public class Player2 : MonoBehaviour
 			
 			//If the next waypoint is the first child in the group, then go to the last child
 			if(previousWaypoint < 0)
-				previousWaypoint = i-1;
+				previousWaypoint = waypointCount-1;
 			if(previousWaypoint == 999)
-				previousWaypoint = 1000 + i - 1;
+				previousWaypoint = 1000 + waypointCount - 1;
 
 				if(previousWaypoint >= 1000)
     			if(previousWaypoint < 2000)
-    				if(previousWaypoint >= (1000 + i))	
-    					previousWaypoint = 1000 + i;
+    				if(previousWaypoint >= (1000 + waypointCount))	
+    					previousWaypoint = 1000 + waypointCount;
 
 			return previousWaypoint;
 		}
