@@ -137,7 +137,6 @@ public class Player : MonoBehaviour
 			Quaternion quaternionPrevious;
 			Quaternion quaternionNext;
 			float rotation;
-			Quaternion angle;
 			
 			if(!isBroken)
 		    {
@@ -213,15 +212,12 @@ public class Player : MonoBehaviour
 				
 			// Corner angle at the current waypoint: 0 on a straight, 90 at a right angle.
 			rotation = Quaternion.Angle(quaternionPrevious, quaternionNext);
-						
-			//Rotation between current rotation and the rotation of the next waypoint					
-			angle = Quaternion.LookRotation(waypoints[NextWaypoint()].position - waypoints[currentWaypoint].position);
 
 			if(!isBroken)
 			{
 				// With the defaults a crash needs facing over 175 degrees from the next segment,
 				// or speed above 12 within 4 units of a turn sharper than 20 degrees.
-				if(Quaternion.Angle(tr.rotation, angle) > 175
+				if(Quaternion.Angle(tr.rotation, quaternionNext) > 175
 					|| (speed > breakForce
 					&& rotation > breakRotation
 					&& Vector3.Distance(tr.position, waypoints[currentWaypoint].position) < breakDistance))

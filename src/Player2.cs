@@ -171,7 +171,6 @@ public class Player2 : MonoBehaviour
 			Quaternion quaternionPrevious;
 			Quaternion quaternionNext;
 			float rotation;
-			Quaternion angle;
 			
 			if(!isBroken)
 		    {
@@ -246,15 +245,12 @@ public class Player2 : MonoBehaviour
 				
 			// Corner angle at the current waypoint, 0 on a straight.
 			rotation = Quaternion.Angle(quaternionPrevious, quaternionNext);
-						
-			//Rotation between current rotation and the rotation of the next waypoint					
-			angle = Quaternion.LookRotation(waypoints[NextWaypoint()].position - waypoints[currentWaypoint].position);
 
 			if(!isBroken)
 			{
 				// Crash if facing over 175 degrees from the next segment, or if speed exceeds
 				// breakForce within breakDistance of a corner sharper than breakRotation.
-				if(Quaternion.Angle(tr.rotation, angle) > 175
+				if(Quaternion.Angle(tr.rotation, quaternionNext) > 175
 					|| (speed > breakForce
 					&& rotation > breakRotation
 					&& Vector3.Distance(tr.position, waypoints[currentWaypoint].position) < breakDistance))
