@@ -69,11 +69,8 @@ public class MouseOrbit : MonoBehaviour
 
 					if(Input.GetKey(KeyCode.F1))
 					{
-					// This local x hides the orbit angle, and only the target's world x becomes
-					// 10.
-					int x = 10;
 					Vector3 targetPosition = target.position;
-					targetPosition.x = x;
+					targetPosition.x = 10;
 					target.position = targetPosition;
 					}
 					
